@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public string name
         {
-            get => this is Component c && !(this is ScriptableObject) ? c.gameObject.name : objectName;
+            get => this is Component c ? c.gameObject.name : objectName;
             set { if (this is Component c) c.gameObject.name = value; else objectName = value; }
         }
 
@@ -95,6 +95,7 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => (T)(object)InChildren(typeof(T));
         internal Component InChildren(Type type)
         {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -8,12 +7,9 @@ public class SaveTests
     public void SaveSlotsKeepProgressAndFollowTheirFiles()
     {
         using var game = new TestGame();
-        var spirits = new GameObject("SpiritManager") { tag = "SpiritManager" }.AddComponent<SpiritManagmentSystem>();
-        for (int i = 0; i < 8; i++) spirits.Spirits.Add(new SpiritEnabler { SpiritName = "spirit " + i });
-        spirits.Twins_Complete_Conversations = new bool[4];
-        var messages = new GameObject("TextMessageController") { tag = "TextMessageController" }.AddComponent<TextMessageManager>();
-        for (int i = 0; i < 16; i++) messages.StoryTextMessages.Add(new TextMessage { TextMessageID = i });
-        var save = new GameObject("SaveManager") { tag = "SaveManager" }.AddComponent<SaveInformation>();
+        var spirits = TestGame.Find<SpiritManagmentSystem>("SpiritManager");
+        var messages = TestGame.Find<TextMessageManager>("TextMessageController");
+        var save = TestGame.Find<SaveInformation>("SaveManager");
 
         spirits.Spirits[2].IsCompleted = true;
         spirits.Twins_Complete_Conversations[1] = true;

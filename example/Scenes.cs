@@ -1,0 +1,271 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
+using UnityStandardAssets.Characters.FirstPerson;
+
+/// <summary>
+/// What Unity's scene files would hold: the five scenes built from GameObjects and the project's
+/// own components. Texts are plain placeholders; sprites, clips and fonts are named blanks.
+/// </summary>
+public static partial class Scenes
+{
+    public static void Register()
+    {
+        Loop.AddScene(0, "MainMenu", MainMenu);
+        Loop.AddScene(1, "PlayersHouse", House);
+        Loop.AddScene(2, "Town", Town);
+        Loop.AddScene(3, "Dream", Dream);
+        Loop.AddScene(4, "Credits", Credits);
+    }
+
+    // ---- building blocks ----
+
+    static GameObject Obj(string name, GameObject parent = null, string tag = null, Vector3 at = default, bool active = true)
+    {
+        var g = new GameObject(name);
+        if (tag != null) g.tag = tag;
+        if (parent != null) g.transform.SetParent(parent.transform, false);
+        g.transform.localPosition = at;
+        g.SetActive(active);
+        return g;
+    }
+
+    static GameObject Prefab(string name, string tag = null)
+    {
+        var g = Loop.Prefab(name);
+        if (tag != null) g.tag = tag;
+        return g;
+    }
+
+    static T Add<T>(GameObject g, System.Action<T> init = null) where T : Component
+    {
+        var c = g.AddComponent<T>();
+        init?.Invoke(c);
+        return c;
+    }
+
+    /// <summary>Sets a private [SerializeField] field, as the inspector does.</summary>
+    static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+
+    static Text Label(string name, GameObject parent, string text, bool active = true) =>
+        Add<Text>(Obj(name, parent, active: active), t => t.text = text);
+
+    static BoxCollider Box(GameObject g, Vector3 size, bool trigger = true) =>
+        Add<BoxCollider>(g, b => { b.size = size; b.isTrigger = trigger; });
+
+    static AudioSource Audio(GameObject g, string clip = null, float length = 1) =>
+        Add<AudioSource>(g, a => a.clip = clip == null ? null : Clip(clip, length));
+
+    static AudioClip Clip(string name, float length = 1) => new AudioClip(name, length);
+
+    static List<Sprite> Sprites(string name, int count) =>
+        Enumerable.Range(0, count).Select(i => new Sprite(name + i)).ToList();
+
+    static PostProcessProfile Profile()
+    {
+        var profile = new PostProcessProfile();
+        profile.AddSettings<ColorGrading>().gamma.value.w = 0;
+        profile.AddSettings<Vignette>().intensity.value = 0.53f;
+        profile.AddSettings<Bloom>().intensity.value = 2;
+        return profile;
+    }
+
+    /// <summary>The scene changer every scene has, tagged SceneChanger; a door when it has a trigger.</summary>
+    static HouseSceneChanger Changer(string name, int to, Vector3 at, string prompt = null)
+    {
+        var g = Obj(name, tag: "SceneChanger", at: at);
+        var display = Obj("DoorPrompt", g, active: false);
+        Label("DoorPromptText", display, prompt ?? "Press E to leave");
+        var load = Obj("LoadCanvas", g);
+        var slider = Add<Slider>(Obj("LoadBar", load));
+        if (prompt != null) Box(g, new Vector3(2, 3, 2));
+        return Add<HouseSceneChanger>(g, c =>
+        {
+            c.SceneToMoveTo = to;
+            c.DisplayCanvas = display;
+            c.LoadCanvas = load;
+            c.loadSlider = slider;
+        });
+    }
+
+    // ---- MainMenu ----
+
+    static readonly string[] SpiritNames = { "Raincoat", "Smoke", "Lake", "Wolf One", "Wolf Two", "Moth", "Chaser", "Twins" };
+
+    static void MainMenu()
+    {
+        Changer("SceneChanger", 1, new Vector3(0, -100, 0));
+
+        var camera = Obj("Main Camera", tag: "MainCamera", at: new Vector3(0, 2, -10));
+        Add<Camera>(camera);
+        Add<PostProcessVolume>(camera, v => v.profile = Profile());
+        var startPos = Obj("CameraStartPos", at: new Vector3(0, 2, -10));
+        var optionsPos = Obj("CameraOptionsPos", at: new Vector3(12, 2, -10));
+        optionsPos.transform.rotation = Quaternion.Euler(0, 30, 0);
+        var loadPos = Obj("CameraLoadPos", at: new Vector3(-12, 2, -10));
+        loadPos.transform.rotation = Quaternion.Euler(0, -30, 0);
+
+        var menu = Obj("MainMenuController");
+        var mainCanvas = Obj("MainCanvas", menu);
+        Label("MenuText", mainCanvas, "New game - Load game - Options - Quit");
+
+        var options = Obj("OptionsCanvas", menu, active: false);
+        Label("OptionsText", options, "Brightness - Jump scares - Show frame rate - Back");
+        var brightness = Obj("BrightnessSlider", options);
+        var brightnessSlider = Add<Slider>(brightness);
+        Add<BrightnessChanger>(brightness, b => b.slider = brightnessSlider);
+        var jumpScare = Add<Toggle>(Obj("JumpScareToggle", options));
+        var frameRate = Add<Toggle>(Obj("FrameRateToggle", options));
+
+        var loadFiles = Obj("LoadFileCanvas", menu, active: false);
+        Label("LoadFileText", loadFiles, "New game or load a save - Delete - Back");
+        var slots = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int slot = i;
+            slots[i] = Obj("Slot" + (i + 1), loadFiles);
+            Label("SlotName" + (i + 1), slots[i], "Save " + (i + 1));
+            var mark = Obj("CompletionMark" + (i + 1), slots[i]);
+            Add<Image>(mark);
+            Add<CompletionMarks>(mark, m => { m.saveFileNumber = slot; m.marks = Sprites("Mark", 9); });
+        }
+
+        var loading = Obj("LoadingCanvas", active: false);
+        Add<LoadingTips>(Label("LoadingTips", loading, "").gameObject, t => t.tips = new List<string>
+        {
+            "Tip: the spirits only move while you are not looking.",
+            "Tip: your phone's light drains its battery.",
+            "Tip: the twins wait at the shrine.",
+        });
+        var loadSlider = Add<Slider>(Obj("LoadSlider", loading));
+        var intro = Obj("NewGameAnimation");
+        Add<Animation>(intro, a => a.length = 11);
+
+        Add<MainMenuController>(menu, m =>
+        {
+            m.CameraStartPos = startPos.transform;
+            m.CameraOptionsPos = optionsPos;
+            m.CameraLoadPos = loadPos;
+            m.OptionsCanvas = options;
+            m.MainCanvas = mainCanvas;
+            m.loadSlider = loadSlider;
+            m.loadingCanvas = loading;
+            m.jumpScareToggle = jumpScare;
+            m.newGameAnimation = intro;
+            m.loadFileCanvas = loadFiles;
+            m.loadFileButtons = slots;
+        });
+
+        var music = Obj("MusicLoop");
+        Add<AudioSource>(music, a => { a.clip = Clip("MenuLoop", 30); a.loop = true; });
+        Add<MusicLoop>(music, m => m.musicStart = Clip("MenuIntro", 8));
+
+        Managers(frameRate);
+    }
+
+    /// <summary>The managers that persist; each script keeps one copy.</summary>
+    static void Managers(Toggle frameRateToggle)
+    {
+        var spirits = Obj("SpiritManager", tag: "SpiritManager");
+        Add<SpiritManagmentSystem>(spirits, s =>
+        {
+            s.Spirits = SpiritNames.Select((n, i) => new SpiritEnabler { SpiritName = n, Spirit = SpiritPrefab(i), SpiritTorch = TorchPrefab(i) }).ToList();
+            s.Twins_Complete_Conversations = new bool[4];
+        });
+
+        Add<SaveInformation>(Obj("SaveManager", tag: "SaveManager"));
+
+        var messages = Obj("TextMessageController", tag: "TextMessageController");
+        var phoneCamera = Obj("PhoneCamera", messages, at: new Vector3(0, -220, 0));
+        var list = Obj("Messages", messages);
+        var anchor = Obj("MessageAnchor", list);
+        var prefab = Prefab("TextMessage");
+        Obj("Bubble", prefab);
+        var content = Obj("Content", prefab);
+        Add<TMPro.TextMeshProUGUI>(Obj("NameBox", content));
+        Add<TMPro.TextMeshProUGUI>(Obj("MessageBox", content));
+        Add<TextMessageManager>(messages, m =>
+        {
+            m.StoryTextMessages = Enumerable.Range(0, 16)
+                .Select(i => new TextMessage { TextMessageID = i, SenderName = i % 2 == 0 ? "Mum" : "Sam", MessageText = "Story message " + i + "." }).ToList();
+            m.TextMessagePrefab = prefab;
+            Set(m, "MessagesParent", list);
+            m.Camera = phoneCamera;
+            m.CurrentTextMessages.Add(anchor.transform);
+        });
+
+        var console = Obj("Console");
+        Audio(console, "ConsoleCommand");
+        var consoleCanvas = Obj("ConsoleCanvas", console, active: false);
+        Add<InputField>(Obj("ConsoleInput", consoleCanvas));
+        Add<Console>(console, c => c.consoleCanvas = consoleCanvas);
+
+        var pause = Obj("PauseController");
+        var pauseCanvas = Obj("PauseCanvas", pause, active: false);
+        Label("PauseText", pauseCanvas, "Paused. Quit to the main menu?");
+        Add<PauseController>(pause);
+
+        Add<DisplayFrameRate>(Obj("DisplayFrameRate"), d => { d.toggle = frameRateToggle; d.col = Color.white; });
+    }
+
+    static GameObject SpiritPrefab(int index) => Prefab(SpiritNames[index] + " Spirit");
+
+    static GameObject TorchPrefab(int index)
+    {
+        var torch = Prefab("SpiritTorch" + index);
+        Obj("Flame", torch, active: false);
+        return torch;
+    }
+
+    // ---- Credits ----
+
+    static void Credits()
+    {
+        Changer("SceneChanger", 0, new Vector3(0, -100, 0));
+        var credits = Obj("Credits");
+        Label("CreditsText", credits, "Thank you for playing.");
+        var next = Label("ContinueText", credits, "Press any key to continue", active: false);
+        Add<Credits>(credits, c => c.continueText = next.gameObject);
+    }
+
+    // ---- gameplay scenes ----
+
+    /// <summary>The player: controller and collider, with its camera as a child.</summary>
+    static GameObject Player(Vector3 at)
+    {
+        var player = Obj("Player", tag: "Player", at: at);
+        Add<FirstPersonController>(player);
+        Box(player, new Vector3(1, 2, 1), trigger: false);
+        var camera = Obj("PlayerCamera", player, tag: "MainCamera", at: new Vector3(0, 0.8f, 0));
+        Add<Camera>(camera);
+        Add<PostProcessVolume>(camera, v => v.profile = Profile());
+        Add<ScreenShake>(camera, s => s.CameraMatchPosition = camera.transform);
+        Add<LoadBrightness>(camera);
+        return player;
+    }
+
+    static void House()
+    {
+        Player(Vector3.zero);
+        Changer("FrontDoor", 2, new Vector3(0, 0, 20), "Press E to go outside");
+    }
+
+    static void Town()
+    {
+        Player(new Vector3(0, 0, 0));
+        Changer("HouseDoor", 1, new Vector3(0, 0, -20), "Press E to go home");
+        var heart = Obj("HeartbeatController", tag: "HeartbeatController");
+        Audio(heart, "Heartbeat", 1.5f);
+        Add<PerceptionManager>(heart, p => p.HeartBeatValue = 80);
+    }
+
+    static void Dream()
+    {
+        Player(Vector3.zero);
+        Changer("SceneChanger", 1, new Vector3(0, -100, 0));
+    }
+}
