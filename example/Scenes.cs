@@ -60,6 +60,10 @@ public static partial class Scenes
     static AudioSource Audio(GameObject g, string clip = null, float length = 1) =>
         Add<AudioSource>(g, a => a.clip = clip == null ? null : Clip(clip, length));
 
+    /// <summary>A looping sound that plays while its object is active.</summary>
+    static AudioSource Ambient(GameObject g, string clip) =>
+        Add<AudioSource>(g, a => { a.clip = Clip(clip, 60); a.loop = true; a.playOnAwake = true; });
+
     static AudioClip Clip(string name, float length = 1) => new AudioClip(name, length);
 
     static List<Sprite> Sprites(string name, int count) =>
@@ -248,10 +252,167 @@ public static partial class Scenes
         return player;
     }
 
+    /// <summary>A speaker's look: text box, voice and font.</summary>
+    static WhoIsTalking Speaker(string name)
+    {
+        var who = ScriptableObject.CreateInstance<WhoIsTalking>();
+        who.name = name;
+        who.TextBackGround = new Sprite(name + "TextBox");
+        who.TalkingAudioClip = Clip(name + "Voice", 0.5f);
+        who.font = new Font(name + "Font");
+        return who;
+    }
+
+    /// <summary>A dialogue of plain placeholder sentences; the first is said by the player, the
+    /// rest by the speaker, the last in italics; the camera cuts to the given points.</summary>
+    static Dialogue Talk(string speaker, string[] sentences, params GameObject[] cameraPoints)
+    {
+        var player = Speaker("Player");
+        var other = Speaker(speaker);
+        return new Dialogue
+        {
+            sentences = sentences,
+            TextBoxTemplates = sentences.Select((_, i) => i == 0 ? player : other).ToList(),
+            isItalic = sentences.Select((_, i) => i == sentences.Length - 1).ToList(),
+            TalkingAudio = sentences.Select(_ => true).ToList(),
+            CameraPositions = cameraPoints.Select(p => p.transform).ToList(),
+        };
+    }
+
+    /// <summary>What every gameplay scene has: the player, the dialogue manager, the interact prompt,
+    /// the fade to white and the phone's notification light.</summary>
+    static (GameObject player, GameObject prompt) Gameplay(Vector3 playerAt)
+    {
+        var player = Player(playerAt);
+        var prompt = Obj("InteractCanvas", active: false);
+        Label("InteractText", prompt, "Press E");
+
+        var dialogue = Obj("DialogueManager", tag: "DialogueManager");
+        Audio(dialogue);
+        var textCanvas = Obj("DialogueCanvas", dialogue, active: false);
+        Audio(textCanvas, "TextClick", 0.2f);
+        var text = Label("DialogueText", textCanvas, "");
+        var box = Add<Image>(Obj("DialogueBox", textCanvas));
+        var cutsceneCamera = Obj("CutsceneCamera", active: false);
+        Add<Camera>(cutsceneCamera);
+        Add<DialogueManager>(dialogue, d =>
+        {
+            d.MainPlayerCamera = player.transform.GetChild(0).gameObject;
+            d.TextCanvas = textCanvas;
+            d.InteractTextCanvas = prompt;
+            d.dialogueText = text;
+            d.TextBoxSprite = box;
+            d.CutsceneCamera = cutsceneCamera;
+        });
+
+        var fade = Obj("FadeToWhite", tag: "FadeToWhite");
+        var fadeCanvas = Obj("FadeCanvas", fade, active: false);
+        Add<Animator>(fadeCanvas);
+        Add<FadeCanvasSetter>(fadeCanvas);
+
+        var light = Obj("NotificationLight", tag: "NotificationLight");
+        Audio(light, "Notification", 1);
+        Add<Animator>(light);
+        return (player, prompt);
+    }
+
     static void House()
     {
-        Player(Vector3.zero);
+        var (player, prompt) = Gameplay(Vector3.zero);
+        var controller = player.GetComponent<FirstPersonController>();
         Changer("FrontDoor", 2, new Vector3(0, 0, 20), "Press E to go outside");
+        Obj("HouseSpawn", at: new Vector3(0, 0, 17)).transform.rotation = Quaternion.Euler(0, 180, 0);
+        Add<CheckHouseSpawnPlacement>(Obj("HouseSpawnPlacement", at: new Vector3(0, 0, 17)));
+
+        var book = Obj("Book", tag: "Book", at: new Vector3(5, 0, 0));
+        Box(book, new Vector3(2, 3, 2));
+        Audio(book);
+        var bookCanvas = Obj("BookCanvas", active: false);
+        var left = Add<Image>(Obj("LeftPage", bookCanvas));
+        var right = Add<Image>(Obj("RightPage", bookCanvas));
+        Add<BookOfSpiritsManager>(book, b =>
+        {
+            b.Player = player;
+            b.InteractCanvas = prompt;
+            b.bookCanvas = bookCanvas;
+            b.leftPages = Sprites("LeftPage", 5);
+            b.rightPages = Sprites("RightPage", 5);
+            b.leftPage = left;
+            b.rightPage = right;
+            b.PageTurnSounds = new[] { Clip("PageTurn0", 0.5f), Clip("PageTurn1", 0.5f) };
+        });
+
+        var history = Obj("MessageHistory", at: new Vector3(-5, 0, 0));
+        Box(history, new Vector3(2, 3, 2));
+        var historyCanvas = Obj("MessageHistoryCanvas", active: false);
+        var scrollbar = Add<Scrollbar>(Obj("HistoryScrollbar", historyCanvas));
+        var pages = new[] { Obj("HistoryPage1", historyCanvas), Obj("HistoryPage2", historyCanvas) };
+        for (int i = 0; i < 16; i++)
+        {
+            int index = i;
+            var row = Obj("HistoryRow" + i, pages[i / 8]);
+            Label("HistorySender" + i, row, "");
+            Label("HistoryMessage" + i, row, "");
+            Add<MessageHistoryPanel>(row, r => r.messageIndex = index);
+        }
+        Add<CheckMessageHistory>(history, h =>
+        {
+            h.messageCanvas = historyCanvas;
+            Set(h, "controller", controller);
+            h.InteractCanvas = prompt;
+            h.scrollbar = scrollbar;
+            h.Page1 = pages[0];
+            h.Page2 = pages[1];
+        });
+
+        var phone = Obj("HousePhone", player.transform.GetChild(0).gameObject, at: new Vector3(0.3f, -0.6f, 0.5f));
+        Add<InsideHouseSmartPhoneController>(phone, p =>
+        {
+            Set(p, "UpPoint", new Vector3(0.3f, -0.2f, 0.5f));
+            p.NotificationLight = GameObject.FindGameObjectWithTag("NotificationLight");
+        });
+        Add<HouseTextMessageChecker>(Obj("HouseTextMessageChecker"));
+
+        var tutorial = Obj("Tutorial", at: new Vector3(0, 0, 10));
+        Box(tutorial, new Vector3(6, 3, 2));
+        Add<Animation>(tutorial, a => a.length = 3);
+        var tutorialText = Label("TutorialText", tutorial, "");
+        Add<TutorialTextController>(tutorial, t => t.text = tutorialText);
+
+        var photo = Obj("Photo", at: new Vector3(0, 0, 5));
+        Box(photo, new Vector3(2, 3, 2));
+        var photoCamera = Obj("PhotoCameraPoint", at: new Vector3(0, 1.5f, 3));
+        Add<DialogueInteract>(photo, d =>
+        {
+            d.InteractCanvas = prompt;
+            d.dialogue = Talk("Memory", new[] { "A photo of us.", "We were happy here.", "I miss them." }, photoCamera, photoCamera);
+        });
+
+        var window = Obj("Window", at: new Vector3(10, 0, 10));
+        var rain = Obj("Rain", window, active: false);
+        var rainFilter = Add<AudioLowPassFilter>(rain, f => f.cutoffFrequency = 1000);
+        Ambient(rain, "Rain");
+        var thunder = Obj("Thunder", window, active: false);
+        var thunderFilter = Add<AudioLowPassFilter>(thunder, f => f.cutoffFrequency = 1000);
+        var birds = Obj("Birdsong", window);
+        Ambient(birds, "Birdsong");
+        var windowSpirit = Obj("WindowSpirit", window);
+        Add<Animation>(windowSpirit);
+        Add<ActivateRain>(window, a => { a.audio = birds; a.windowSpirit = windowSpirit; });
+        var lightning = Obj("Lightning", window);
+        Add<Animation>(lightning, a => a.length = 0.5f);
+        Add<LightningController>(Obj("LightningController"), l =>
+        {
+            l.lightning = lightning;
+            l.windowSpirit = windowSpirit;
+            Set(l, "minTimer", 5f);
+            Set(l, "maxTimer", 15f);
+        });
+        var listen = Obj("RainListenSpot", at: new Vector3(10, 0, 8));
+        Box(listen, new Vector3(2, 3, 2));
+        Add<RainSoundChanger>(listen, r => { r.lowPassFilter = rainFilter; r.thunderLowPassFilter = thunderFilter; r.changeAmount = 100; });
+
+        Add<GameTimer>(Obj("GameTimer"), t => t.timeStarted = true);
     }
 
     static void Town()

@@ -32,7 +32,7 @@ public class CheckMessageHistory : MonoBehaviour
     {
         // The scrollbar value chooses the page: 0.51 and above shows page 2, anything lower shows
         // page 1.
-        if(scrollbar.value >= 0.51)
+        if(scrollbar.value >= 0.51f)
         {
             Page1.SetActive(false);
             Page2.SetActive(true);

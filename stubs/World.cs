@@ -178,7 +178,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop;
+        public bool loop, playOnAwake;
         double start = double.MaxValue, end = double.MinValue;
         readonly List<(AudioClip clip, double end)> shots = new List<(AudioClip, double)>();
 
