@@ -92,7 +92,7 @@ public class PauseController : MonoBehaviour
             return;
         }
 
-        if (sceneName == "PlayerHouse")
+        if (sceneName == "PlayersHouse")
         {
             if (book.state == BookOfSpiritsManager.BookState.Opened)
             {
