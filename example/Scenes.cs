@@ -216,7 +216,6 @@ public static partial class Scenes
         Add<DisplayFrameRate>(Obj("DisplayFrameRate"), d => { d.toggle = frameRateToggle; d.col = Color.white; });
     }
 
-    static GameObject SpiritPrefab(int index) => Prefab(SpiritNames[index] + " Spirit");
 
     static GameObject TorchPrefab(int index)
     {
@@ -413,15 +412,6 @@ public static partial class Scenes
         Add<RainSoundChanger>(listen, r => { r.lowPassFilter = rainFilter; r.thunderLowPassFilter = thunderFilter; r.changeAmount = 100; });
 
         Add<GameTimer>(Obj("GameTimer"), t => t.timeStarted = true);
-    }
-
-    static void Town()
-    {
-        Player(new Vector3(0, 0, 0));
-        Changer("HouseDoor", 1, new Vector3(0, 0, -20), "Press E to go home");
-        var heart = Obj("HeartbeatController", tag: "HeartbeatController");
-        Audio(heart, "Heartbeat", 1.5f);
-        Add<PerceptionManager>(heart, p => p.HeartBeatValue = 80);
     }
 
     static void Dream()

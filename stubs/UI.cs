@@ -62,9 +62,14 @@ namespace UnityEngine.AI
         public bool isStopped;
         public float speed = 3.5f;
 
+        // Walks straight on and turns to face its way, as an agent does.
         internal void Move()
         {
-            if (!isStopped) transform.position = Vector3.MoveTowards(transform.position, destination, speed * Time.deltaTime);
+            if (isStopped) return;
+            Vector3 next = Vector3.MoveTowards(transform.position, destination, speed * Time.deltaTime), way = next - transform.position;
+            way.y = 0;
+            if (way.sqrMagnitude > 0) transform.rotation = Quaternion.LookRotation(way);
+            transform.position = next;
         }
     }
 }

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>The town (scene 2) and the spirits' prefabs that the SpiritManager spawns there.</summary>
+public static partial class Scenes
+{
+    static readonly Vector3[] SmokeRoute =
+    {
+        new Vector3(50, 0, 50), new Vector3(60, 0, 50), new Vector3(70, 0, 50), new Vector3(70, 0, 60),
+        new Vector3(70, 0, 70), new Vector3(60, 0, 70), new Vector3(50, 0, 70), new Vector3(50, 0, 60),
+    };
+
+    static GameObject SpiritPrefab(int index)
+    {
+        switch (index)
+        {
+            case 0: return RaincoatPrefab();
+            case 1: return SmokePrefab();
+            default: return Prefab(SpiritNames[index].Replace(" ", "") + "Spirit");
+        }
+    }
+
+    static GameObject RaincoatPrefab()
+    {
+        var raincoat = Prefab("RaincoatSpirit", "RaincoatSpirit");
+        raincoat.transform.position = new Vector3(0, -50, 0);
+        Audio(raincoat);
+        Add<MeshRenderer>(Obj("RaincoatBody", raincoat, at: new Vector3(0, 1, 0)));
+        return raincoat;
+    }
+
+    static GameObject SmokePrefab()
+    {
+        var smoke = Prefab("SmokeSpirit");
+        smoke.transform.position = SmokeRoute[0];
+        Audio(smoke);
+        Box(smoke, new Vector3(1, 2, 1), trigger: false);
+        Add<NavMeshAgent>(smoke);
+        Add<SenseSingleTarget>(smoke);
+        var body = Obj("SmokeBody", smoke, at: new Vector3(0, 1, 0));
+        Add<MeshRenderer>(body);
+        Add<SmokeMonsterAiController>(smoke, m =>
+        {
+            Set(m, "body", body);
+            m.audioClips = new[] { Clip("SmokeStep0"), Clip("SmokeStep1"), Clip("SmokeStep2") };
+            m.TalkDialogue = Talk("Smoke", new[] { "Who are you?", "I have been walking so long.", "Thank you for stopping me." });
+        });
+        return smoke;
+    }
+
+    static void Town()
+    {
+        var (player, prompt) = Gameplay(Vector3.zero);
+        Changer("HouseDoor", 1, new Vector3(0, 0, -20), "Press E to go home");
+
+        Audio(player);
+        Add<CheckTerrainTexture>(player);
+        Add<FootSteps>(player, f =>
+        {
+            f.stoneClips = new[] { Clip("StoneStep0", 0.3f), Clip("StoneStep1", 0.3f) };
+            f.dirtClips = new[] { Clip("DirtStep0", 0.3f), Clip("DirtStep1", 0.3f) };
+            f.grassClips = new[] { Clip("GrassStep0", 0.3f), Clip("GrassStep1", 0.3f) };
+        });
+        Terrain("TownTerrain", new Vector3(-100, 0, -100), 0, 3);
+        Terrain("ForestTerrain", new Vector3(100, 0, -100), 1, 4);
+
+        var heart = Obj("HeartbeatController", player, tag: "HeartbeatController");
+        Audio(heart, "Heartbeat", 1.5f);
+        Add<PerceptionManager>(heart, p => p.HeartBeatValue = 80);
+
+        var camera = player.transform.GetChild(0).gameObject;
+        var phone = Obj("Phone", camera, tag: "Phone", at: new Vector3(0.3f, -0.6f, 0.5f));
+        Add<MeshRenderer>(phone, r => r.materials = new[] { new Material(), new Material() });
+        var screen = Obj("PhoneScreen", phone);
+        var flashlight = Obj("Flashlight", phone);
+        Add<Light>(flashlight);
+        Add<SmartphoneController>(phone, p =>
+        {
+            Set(p, "UpPoint", new Vector3(0.3f, -0.2f, 0.5f));
+            p.Phonecanvas = new[] { screen };
+            p.FlashLight = flashlight;
+            p.NotificationLight = GameObject.FindGameObjectWithTag("NotificationLight");
+        });
+
+        var behind = Obj("BehindPlayerSpawn", player, at: new Vector3(0, 0, -4));
+        Audio(behind);
+        var vanish = Prefab("VanishParticle");
+        var spawns = new[] { new Vector3(-20, 0, -30), new Vector3(20, 0, -30), new Vector3(-40, 0, -10), new Vector3(40, 0, -10), new Vector3(150, 0, -50), new Vector3(170, 0, -60) }
+            .Select((p, i) => Obj("RaincoatSpawn" + i, at: p).transform).ToList();
+        var raincoat = Obj("RainCoatController", tag: "RainCoatController");
+        Add<Animator>(raincoat);
+        Add<RaincoatSpiritController>(raincoat, r =>
+        {
+            r.HidingPoint = Obj("RaincoatHidingPoint", at: new Vector3(0, -50, 0)).transform;
+            r.SpawnPoints = spawns;
+            r.ChangePosTimerMin = 2;
+            r.ChangePosTimerMax = 4;
+            Set(r, "PlayerDistance", 5f);
+            r.BehindPlayerSpawn = behind;
+            r.AppearNoise = Clip("RaincoatAppear", 1);
+            r.VanishParticle = Add<ParticleSystem>(vanish);
+        });
+
+        var forest = Obj("Forest", at: new Vector3(200, 0, 0));
+        Box(forest, new Vector3(200, 20, 200));
+        Ambient(forest, "ForestWind").playOnAwake = false;
+        Add<EnterFroestArea>(forest);
+
+        var grave = Obj("GraveSite", at: new Vector3(-30, 0, 10));
+        Box(grave, new Vector3(3, 3, 3));
+        var stone = Obj("Gravestone", grave);
+        var up = Obj("GraveUpPosition", grave, at: new Vector3(0, 0.5f, 0));
+        up.transform.rotation = Quaternion.Euler(-10, 0, 0);
+        var talkPoint = Obj("RaincoatTalkPoint", at: new Vector3(-30, 0, 14));
+        Add<GraveInteractDialogue>(grave, g =>
+        {
+            g.InteractCanvas = prompt;
+            g.storyDialogue = Talk("Raincoat", new[] { "This grave has your name on it.", "I waited in the rain for you.", "I can rest now." });
+            g.completedDialogue = Talk("Raincoat", new[] { "The grave is quiet now.", "She is at rest." });
+            g.graveUpPosition = up.transform;
+            g.raincoatTalkPosition = talkPoint.transform;
+            g.Grave = stone;
+        });
+
+        var shrine = Obj("Shrine", at: new Vector3(0, 0, 40));
+        Box(shrine, new Vector3(6, 4, 6)).enabled = false;
+        Audio(shrine, "TwinsTheme", 5);
+        Add<TwinsCutsceneStarter>(shrine, t =>
+        {
+            t.FirstCutscene = Talk("Twins", new[] { "Hello?", "We are the twins. Free the two spirits nearest to you." });
+            t.SecondCutscene = Talk("Twins", new[] { "They are free.", "Now find the lake and the wolves." });
+            t.ThirdCutscene = Talk("Twins", new[] { "Three more at rest.", "Light the moth's torches." });
+            t.FourthCutscene = Talk("Twins", new[] { "The moth is free.", "Something will chase you now. Lead it here." });
+            t.finalCutscene = Talk("Twins", new[] { "All of them are free.", "So are we. Goodbye." });
+        });
+        foreach (var x in new[] { -4, 4 }) Obj("Flame", Obj("ShrineTorch" + (x < 0 ? 1 : 2), tag: "ShrineLight", at: new Vector3(x, 0, 40)), active: false);
+        Obj("Flame", Obj("UnlitTorch", tag: "UnlitTorch", at: new Vector3(0, 0, 45)), active: false);
+
+        for (int i = 0; i < SmokeRoute.Length; i++) Box(Obj("SmokeWayPoint" + (i + 1), tag: "SmokeWayPoint", at: SmokeRoute[i]), new Vector3(2, 3, 2));
+        var whisper = Obj("SmokeWhisper", at: new Vector3(-50, 0, -50));
+        Box(whisper, new Vector3(2, 3, 2), trigger: false);
+        Add<DialogueSmokeTrigger>(whisper, d => d.dialogue = Talk("Smoke", new[] { "Can you hear the footsteps?" }));
+    }
+
+    /// <summary>A terrain of six layers, half of layer a and half of layer b everywhere.</summary>
+    static void Terrain(string name, Vector3 at, int a, int b)
+    {
+        var data = new TerrainData(new Vector3(200, 20, 200), 16, 6);
+        var map = new float[16, 16, 6];
+        for (int y = 0; y < 16; y++)
+            for (int x = 0; x < 16; x++) { map[y, x, a] = 0.5f; map[y, x, b] = 0.5f; }
+        data.SetAlphamaps(0, 0, map);
+        Add<Terrain>(Obj(name, at: at), t => t.terrainData = data);
+    }
+}
