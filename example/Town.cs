@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.UI;
 
 /// <summary>The town (scene 2) and the spirits' prefabs that the SpiritManager spawns there.</summary>
 public static partial class Scenes
@@ -18,6 +19,11 @@ public static partial class Scenes
         {
             case 0: return RaincoatPrefab();
             case 1: return SmokePrefab();
+            case 2: return LakePrefab();
+            case 3: return WolfPrefab("WolfOne", new Vector3(-60, 0, -40));
+            case 4: return WolfPrefab("WolfTwo", new Vector3(-60, 0, 30));
+            case 5: return Add<MothController>(Prefab("MothSpirit", "Moth"), m =>
+                m.completeText = Talk("Moth", new[] { "All four are burning.", "I can see the way now." })).gameObject;
             default: return Prefab(SpiritNames[index].Replace(" ", "") + "Spirit");
         }
     }
@@ -48,6 +54,27 @@ public static partial class Scenes
             m.TalkDialogue = Talk("Smoke", new[] { "Who are you?", "I have been walking so long.", "Thank you for stopping me." });
         });
         return smoke;
+    }
+
+    static GameObject LakePrefab()
+    {
+        var lake = Prefab("LakeSpirit");
+        lake.transform.position = new Vector3(60, 0, -60);
+        Box(lake, new Vector3(4, 3, 4));
+        Audio(lake, "LakeSong", 4);
+        Add<LakeCutscene>(lake, l => l.cutsceneDialogue = Talk("Lake", new[] { "The water is so cold.", "You found me.", "I can leave the lake now." }));
+        return lake;
+    }
+
+    /// <summary>A wolf; wolf one carries the ColliderChecker trigger that the player meets it in.</summary>
+    static GameObject WolfPrefab(string name, Vector3 at)
+    {
+        var wolf = Prefab(name + "Spirit", name);
+        wolf.transform.position = at;
+        Audio(wolf);
+        Add<Animator>(wolf);
+        if (name == "WolfOne") Add<ColliderChecker>(Obj("WolfMeeting", wolf), c => Box(c.gameObject, new Vector3(12, 3, 12)));
+        return wolf;
     }
 
     static void Town()
@@ -139,6 +166,45 @@ public static partial class Scenes
         Obj("Flame", Obj("UnlitTorch", tag: "UnlitTorch", at: new Vector3(0, 0, 45)), active: false);
 
         for (int i = 0; i < SmokeRoute.Length; i++) Box(Obj("SmokeWayPoint" + (i + 1), tag: "SmokeWayPoint", at: SmokeRoute[i]), new Vector3(2, 3, 2));
+        var wolfPrompt = Obj("WolfPrompt", active: false);
+        Label("WolfPromptText", wolfPrompt, "Press E");
+        Add<WolfAiController>(Obj("WolfAI", tag: "WolfAI"), w =>
+        {
+            w.InteractCanvas = wolfPrompt;
+            w.interactDialogue = Talk("Wolf", new[] { "A lonely wolf.", "Bring me to my brother." });
+            w.notAtWolfDialogue = Talk("Wolf", new[] { "He is not here yet." });
+            w.completeDialogue = Talk("Wolf", new[] { "Brother!", "We can run together again." });
+            Set(w, "wolfHowl", Clip("WolfHowl", 3));
+            Set(w, "wolfBark", Clip("WolfBark", 1));
+        });
+
+        for (int i = 0; i < 4; i++)
+        {
+            var torch = Obj("MothTorch" + (i + 1), at: new Vector3(-20 + 10 * i, 0, -60));
+            Box(torch, new Vector3(2, 3, 2));
+            Obj("MothFlame" + (i + 1), torch, active: false);
+            Add<MothLight>(torch, m =>
+            {
+                m.InteractCanvas = prompt;
+                m.interactDialogue = Talk("Moth", new[] { "The torch is burning." });
+                m.inactiveDialogue = Talk("Moth", new[] { "An old torch. It is cold." });
+            });
+        }
+
+        var chaser = Obj("Chaser", at: new Vector3(0, 0, -100));
+        Audio(chaser);
+        Ambient(Obj("ChaserLoop", chaser), "ChaserLoop").playOnAwake = false;
+        var scare = Obj("ScareCanvas", chaser);
+        Audio(scare, "Scream", 2);
+        Add<Image>(Obj("ScareImage", scare, active: false), i => i.sprite = new Sprite("ChaserFace"));
+        Add<Image>(Obj("ScareDark", scare, active: false), i => i.sprite = new Sprite("Black"));
+        Add<ChaserAI>(chaser, c =>
+        {
+            c.clips = new[] { Clip("ChaserStep0"), Clip("ChaserStep1"), Clip("ChaserStep2") };
+            c.shrine = shrine;
+            c.atShrineDialogue = Talk("Chaser", new[] { "Where am I?", "The shrine... I remember now." });
+        });
+
         var whisper = Obj("SmokeWhisper", at: new Vector3(-50, 0, -50));
         Box(whisper, new Vector3(2, 3, 2), trigger: false);
         Add<DialogueSmokeTrigger>(whisper, d => d.dialogue = Talk("Smoke", new[] { "Can you hear the footsteps?" }));
