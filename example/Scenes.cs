@@ -416,7 +416,21 @@ public static partial class Scenes
 
     static void Dream()
     {
-        Player(Vector3.zero);
+        Gameplay(Vector3.zero);
         Changer("SceneChanger", 1, new Vector3(0, -100, 0));
+        var text = Label("DreamText", Obj("DreamCanvas"), "");
+        DreamText("DreamWhisper", 10, "Where is everyone?", false, text);
+        DreamText("DreamScare", 20, "Behind you.", true, text);
+        var leave = Obj("DreamExit", at: new Vector3(0, 0, 30));
+        Box(leave, new Vector3(4, 3, 2));
+        Add<LeaveDream>(leave);
+    }
+
+    static void DreamText(string name, float z, string line, bool scare, Text text)
+    {
+        var g = Obj(name, at: new Vector3(0, 0, z));
+        Box(g, new Vector3(4, 3, 2));
+        Audio(g, name + "Sound", 2);
+        Add<DreamTextTrigger>(g, d => { d.textToDisplay = line; d.isScare = scare; d.fadeOutTime = 2; d.text = text; });
     }
 }

@@ -111,6 +111,20 @@ public static partial class Scenes
             p.NotificationLight = GameObject.FindGameObjectWithTag("NotificationLight");
         });
 
+        var battery = Obj("BatteryIcon", screen);
+        Add<Image>(battery);
+        Add<BatteryImageController>(battery, b => b.BatterySprites = Sprites("Battery", 4).ToArray());
+        var light = Obj("FlashlightIcon", screen);
+        Add<Image>(light);
+        Add<FlashlightImageController>(light, f => { f.FlashlightOnSprite = new Sprite("FlashlightOn"); f.FlashlightOffSprite = new Sprite("FlashlightOff"); });
+        Add<OutsideTextMessageChecker>(Obj("OutsideTextMessageChecker"));
+
+        var monitor = Obj("HeartMonitor");
+        Add<Animator>(monitor);
+        var heartCanvas = Obj("HeartCanvas", monitor);
+        Add<TMPro.TextMeshProUGUI>(Obj("HeartRate", heartCanvas));
+        Add<HeartBeatTextChanger>(monitor, h => h.HeartCanvas = heartCanvas);
+
         var behind = Obj("BehindPlayerSpawn", player, at: new Vector3(0, 0, -4));
         Audio(behind);
         var vanish = Prefab("VanishParticle");
@@ -134,6 +148,52 @@ public static partial class Scenes
         Box(forest, new Vector3(200, 20, 200));
         Ambient(forest, "ForestWind").playOnAwake = false;
         Add<EnterFroestArea>(forest);
+
+        var shrineArea = Obj("ShrineArea", at: new Vector3(0, 0, 40));
+        Box(shrineArea, new Vector3(30, 10, 30));
+        Add<EnterShrineArea>(shrineArea);
+
+        var car = Obj("CarAlarm", at: new Vector3(70, 0, 0));
+        Audio(car, "CarAlarm", 1).loop = true;
+        Add<Animator>(Obj("CarLights", car));
+        Add<CarAlarmController>(car, c =>
+        {
+            Set(c, "MinSetOffTime", 3f);
+            Set(c, "MaxSetOffTime", 5f);
+            Set(c, "ResetCoolDownMin", 2f);
+            Set(c, "ResetCoolDownMax", 3f);
+        });
+
+        var lamp = Obj("StreetLight", at: new Vector3(-10, 0, 0));
+        var bulb = Obj("StreetLamp", lamp);
+        Add<Light>(bulb);
+        Ambient(bulb, "LampBuzz");
+        Add<StreetLight>(lamp, l => Set(l, "isFlicker", true));
+
+        var scareSpot = Obj("ScareSpot", at: new Vector3(30, 0, -30));
+        Audio(scareSpot);
+        var scareTrigger = Obj("ScareTrigger", scareSpot);
+        Box(scareTrigger, new Vector3(2, 3, 2));
+        var figure = Obj("ScareFigure", scareSpot);
+        Add<Image>(figure, i => i.sprite = new Sprite("ShadowFigure"));
+        Add<JumpScare>(scareTrigger, j => { j.clip = Clip("JumpScareSting", 1); j.scareObject = figure; Set(j, "timer", 5f); });
+
+        var fog = Obj("FogZone", at: new Vector3(-80, 0, 0));
+        Box(fog, new Vector3(4, 3, 4));
+        Add<FogChanger>(fog, f => Set(f, "FogChangeAmount", 100f));
+
+        var rain = Obj("RainFollow");
+        Obj("RainParticles", rain, active: false);
+        Ambient(Obj("RainSound", rain, active: false), "RainOutside");
+        Add<FollowPlayer>(rain, f => { f.player = player; f.newColour = new Color(0.6f, 0.6f, 0.8f); });
+
+        var deathPlane = Obj("DeathPlane", at: new Vector3(0, -30, 0));
+        Box(deathPlane, new Vector3(1000, 1, 1000));
+        Add<DeathPlane>(deathPlane);
+        Add<RotateToFacePlayer>(Obj("Scarecrow", at: new Vector3(10, 0, 10)));
+        Box(Obj("Ground", at: new Vector3(0, -2.5f, 0)), new Vector3(600, 1, 600), trigger: false);
+        var follower = Obj("TargetFollower");
+        Add<UnityStandardAssets.SceneUtils.PlaceTargetWithMouse>(Obj("MouseTarget", at: new Vector3(0, 0, 30)), p => p.setTargetOn = follower);
 
         var grave = Obj("GraveSite", at: new Vector3(-30, 0, 10));
         Box(grave, new Vector3(3, 3, 3));
