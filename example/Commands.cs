@@ -35,7 +35,7 @@ public class Commands
         switch (words[0])
         {
             case "press": Loop.Frame(down: words.Skip(1).Select(Key).ToList()); return null;
-            case "hold": Frames(Number(words[2]), new[] { Key(words[1]) }); return null;
+            case "hold": Frames(Number(words[words.Length - 1]), words.Skip(1).Take(words.Length - 2).Select(Key).ToArray()); return null;
             case "look": Loop.Frame(mouseX: Number(words[1]), mouseY: Number(words[2])); return null;
             case "click":
                 Loop.Frame(click: true, mouse: words.Length > 2 ? new Vector3(Number(words[1]), Number(words[2]), 0) : (Vector3?)null);
@@ -43,9 +43,9 @@ public class Commands
             case "wait": Frames(Number(words[1])); return null;
             case "show": return Show();
         }
-        if (words.Length < 2) return "unknown command: " + line.Trim() + "\n";
+        if (words.Length < 2) return Error("unknown command: " + line.Trim());
         var target = Loop.Live().FirstOrDefault(g => g.name == words[1]);
-        if (target == null) return "no object named " + words[1] + "\n";
+        if (target == null) return Error("no object named " + words[1]);
         switch (words[0])
         {
             case "walk":
@@ -61,10 +61,17 @@ public class Commands
                 else if (target.GetComponent<Scrollbar>() is Scrollbar bar) bar.value = Number(value);
                 else if (target.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = value == "true" || value == "on" || value == "1";
                 else if (target.GetComponent<InputField>() is InputField field) field.text = value;
-                else return words[1] + " has no UI control\n";
+                else return Error(words[1] + " has no UI control");
                 return null;
         }
-        return "unknown command: " + line.Trim() + "\n";
+        return Error("unknown command: " + line.Trim());
+    }
+
+    /// <summary>A mistyped command is told on standard error, so standard output keeps to the game.</summary>
+    static string Error(string message)
+    {
+        System.Console.Error.WriteLine(message);
+        return null;
     }
 
     /// <summary>The screen in words.</summary>
