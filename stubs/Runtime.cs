@@ -112,7 +112,8 @@ namespace UnityEngine
 
         static void Set(string key, string value)
         {
-            Values[key] = value;
+            if (Values.TryGetValue(key, out var old) && old == value) return;
+            values[key] = value;
             System.IO.File.WriteAllLines(File, values.Select(p => p.Key + "=" + p.Value));
         }
 
