@@ -1,15 +1,9 @@
-// Stand-in for Unity's math types (Vector3, Vector4, Vector2, Quaternion, Color, Mathf, Random,
+// Stand-in for Unity's math types (Vector3, Vector4, Quaternion, Color, Mathf, Random,
 // Rect): the operations the scripts, the example and the tests call, computed for real.
 using System;
 
 namespace UnityEngine
 {
-    public struct Vector2
-    {
-        public float x, y;
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
-    }
-
     public struct Vector3
     {
         public float x, y, z;
@@ -174,7 +168,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-        public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
 
     public struct Rect
@@ -197,7 +190,6 @@ namespace UnityEngine
     {
         internal static System.Random rng = new System.Random(1);
         public static void InitState(int seed) => rng = new System.Random(seed);
-        public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static Vector3 insideUnitSphere
