@@ -73,6 +73,24 @@ public class TownTests
     }
 
     [Fact]
+    public void AfterReturnsToTheMenuTheTownSpawnsEachSpiritOnce()
+    {
+        using var game = HouseTests.InHouse();
+        EnterTown(game, new int[0]);
+        game.Run("press Escape", "call PauseController ButtonYes", "wait 0.1");
+        for (int i = 0; i < 2; i++)
+        {
+            game.Run("call MainMenuController LoadFirstFile", "wait 11.2");
+            EnterTown(game, new int[0]);
+            HouseTests.Console(game, "LoadMenu");
+            game.Run("wait 0.1");
+        }
+        game.Run("call MainMenuController LoadFirstFile", "wait 11.2");
+        EnterTown(game, new int[0]);
+        Assert.Single(Loop.Live(), g => g.name == "SmokeSpirit(Clone)");
+    }
+
+    [Fact]
     public void TheTwinsPlayTheStageCutsceneOnceThenSaveAndSendThePlayerHome()
     {
         using var game = new TestGame();
