@@ -87,6 +87,8 @@ public class Commands
             if (!string.IsNullOrEmpty(text)) s.Append("text: ").Append(g.name).Append(": ").Append(text).Append('\n');
             if (g.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
                 s.Append("image: ").Append(g.name).Append(": ").Append(image.sprite.name).Append('\n');
+            foreach (var renderer in g.GetComponents<Renderer>())
+                if (renderer.isVisible) s.Append("seen: ").Append(g.name).Append('\n');
             foreach (var source in g.GetComponents<AudioSource>())
                 if (source.isPlaying) s.Append("audio: ").Append(g.name).Append(": ").Append(string.Join(", ", source.Sounding)).Append('\n');
         }

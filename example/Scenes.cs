@@ -365,6 +365,7 @@ public static partial class Scenes
         });
 
         var phone = Obj("HousePhone", player.transform.GetChild(0).gameObject, at: new Vector3(0.3f, -0.6f, 0.5f));
+        Add<MeshRenderer>(phone);
         Add<InsideHouseSmartPhoneController>(phone, p =>
         {
             Set(p, "UpPoint", new Vector3(0.3f, -0.2f, 0.5f));

@@ -56,13 +56,11 @@ public class InsideHouseSmartPhoneController : MonoBehaviour
         // longer path stops short.
         if (PhoneIsUp && !PhoneUpReset)
         {
-            // PhoneIsUp moves toward DownPoint and the opposite toward UpPoint, so the flag and
-            // the motion are reversed.
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, DownPoint, 1 * Time.deltaTime);
+            transform.localPosition = Vector3.MoveTowards(transform.localPosition, UpPoint, 1 * Time.deltaTime);
         }
         else if (!PhoneIsUp && !PhoneUpReset)
         {
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, UpPoint, 1 * Time.deltaTime);
+            transform.localPosition = Vector3.MoveTowards(transform.localPosition, DownPoint, 1 * Time.deltaTime);
         }
     }
 

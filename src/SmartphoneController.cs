@@ -83,15 +83,13 @@ public class SmartphoneController : MonoBehaviour
                 PhoneUpReset = false;
             }
         }
-        // The naming is inverted: PhoneIsUp moves toward DownPoint and the false state moves
-        // toward UpPoint, at 1 unit per second.
         if(PhoneIsUp && !PhoneUpReset)
         {
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, DownPoint, 1 * Time.deltaTime);
+            transform.localPosition = Vector3.MoveTowards(transform.localPosition, UpPoint, 1 * Time.deltaTime);
         }
         else if(!PhoneIsUp && !PhoneUpReset)
         {
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, UpPoint, 1 * Time.deltaTime);
+            transform.localPosition = Vector3.MoveTowards(transform.localPosition, DownPoint, 1 * Time.deltaTime);
         }
         if(!PhoneUpReset)
         {

@@ -179,19 +179,10 @@ public class HouseTests
     public void TabRaisesAndLowersThePhoneAToggleASecond()
     {
         using var game = InHouse();
-        var phone = TestGame.Find<InsideHouseSmartPhoneController>("HousePhone");
-        var down = phone.transform.localPosition;
-        game.Run("press Tab", "press Tab");
-        Assert.True(phone.PhoneIsUp);
-        game.Run("wait 1.1", "press Tab", "wait 1.1");
-        Assert.False(phone.PhoneIsUp);
-        Assert.Equal(new Vector3(0.3f, -0.2f, 0.5f), phone.transform.localPosition);
-        game.Run("press Tab", "wait 1.1");
-        Assert.True(phone.PhoneIsUp);
-        Assert.Equal(down, phone.transform.localPosition);
-
-        game.Run("walk Photo", "press E", "press Tab");
-        Assert.True(phone.PhoneIsUp);
+        Assert.DoesNotContain("seen: HousePhone", game.Run("show"));
+        Assert.Contains("seen: HousePhone", game.Run("press Tab", "press Tab", "wait 1.1", "show"));
+        Assert.DoesNotContain("seen: HousePhone", game.Run("press Tab", "wait 1.1", "show"));
+        Assert.DoesNotContain("seen: HousePhone", game.Run("walk Photo", "press E", "press Tab", "wait 1.1", "show"));
     }
 
     [Fact]

@@ -110,10 +110,8 @@ public class SurroundingsTests
         Assert.Equal(level, phone.BatteryLevel);
         game.Run("click", "walk Scarecrow");
 
-        game.Run("press Tab");
-        Assert.True(phone.PhoneIsUp);
-        game.Run("press Tab", "wait 1.1", "press Tab", "wait 1");
-        Assert.False(phone.PhoneIsUp);
+        Assert.Contains("seen: Phone\n", game.Run("press Tab", "press Tab", "wait 1.1", "show"));
+        Assert.DoesNotContain("seen: Phone\n", game.Run("press Tab", "wait 1", "show"));
         Assert.True(Messages.StoryTextMessages[5].Recieved);
         game.Run("wait 8");
         Assert.True(Messages.StoryTextMessages[14].Recieved);
