@@ -58,10 +58,10 @@ public class DialogueManager : MonoBehaviour {
         // still being typed.
         if (Input.GetMouseButtonDown(0) && isTalking)
         {
-            DisplayNextSentence();
             // Clearing the flag lets the next sentence play its talking clip again; without it the
             // clip plays only once per dialogue.
             AudioOnce = false;
+            DisplayNextSentence();
             TextCanvas.GetComponent<AudioSource>().Play();
         }
     }

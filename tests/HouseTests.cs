@@ -46,7 +46,8 @@ public class HouseTests
         Assert.Contains("text: DialogueText: A photo of us.", game.Run("wait 0.5", "press E", "show"));
         Assert.Equal(1, manager.currentSentenceNumber);
 
-        game.Run("click", "wait 0.5", "click", "wait 0.5");
+        Assert.Contains("audio: DialogueManager: MemoryVoice", game.Run("click", "show"));
+        game.Run("wait 0.5", "click", "wait 0.5");
         Assert.Equal("I miss them.", manager.dialogueText.text);
         Assert.Equal(FontStyle.Italic, manager.dialogueText.fontStyle);
         Assert.Equal("MemoryTextBox", manager.TextBoxSprite.sprite.name);
