@@ -98,10 +98,8 @@ public class ChaserAI : MonoBehaviour
             if (!savedOnce)
             {
                 savedOnce = true;
-                // Saving happens before the counter increment, so the stored NumberOfFreedSpirits
-                // is one lower than the live value.
-                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 spiritManager.numberOfFreedSpirits++;
+                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 StartCoroutine(ReturnToHouse());
             }
         }

@@ -74,8 +74,8 @@ public class GraveInteractDialogue : MonoBehaviour
             if(!savedOnce)
             {
                 savedOnce = true;
-                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 ManagmentSystem.numberOfFreedSpirits++;
+                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
 
                 StartCoroutine(ReturnToHouse());
             }

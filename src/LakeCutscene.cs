@@ -41,8 +41,8 @@ public class LakeCutscene : MonoBehaviour
             if (!savedOnce)
             {
                 savedOnce = true;
-                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 ManagmentSystem.numberOfFreedSpirits++;
+                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 StartCoroutine(ReturnToHouse());
             }
         }

@@ -49,10 +49,8 @@ public class MothController : MonoBehaviour
                     if (!savedOnce)
                     {
                         savedOnce = true;
-                        // Saved before the increment, so the file holds the count without this
-                        // spirit.
-                        GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                         ManagmentSystem.numberOfFreedSpirits++;
+                        GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                         StartCoroutine(ReturnToHouse());
                     }
                 }

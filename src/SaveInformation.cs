@@ -136,7 +136,7 @@ public class SaveInformation : MonoBehaviour
         spiritManagment.Twins_Complete_Conversations[1] = false;
         spiritManagment.Twins_Complete_Conversations[2] = false;
         spiritManagment.Twins_Complete_Conversations[3] = false;
-        // NumberOfFreedSpirits is not reset here, unlike the other progress fields.
+        spiritManagment.numberOfFreedSpirits = 0;
         Dream_Completed = false;
         foreach (var item in textMessages.StoryTextMessages)
         {

@@ -171,9 +171,9 @@ public class SmokeMonsterAiController : MonoBehaviour
             // IsCompleted and the fade are set every frame.
             if (!savedOnce)
             {
+                spiritManager.numberOfFreedSpirits++;
                 GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 savedOnce = true;
-                spiritManager.numberOfFreedSpirits++;
 
                 StartCoroutine(ReturnToHouse());
             }

@@ -70,9 +70,9 @@ public class TwinsCutsceneStarter : MonoBehaviour
             if (managmentSystem.FinalCustscneEnabled && savedOnce == false)
             {
                 savedOnce = true;
+                managmentSystem.numberOfFreedSpirits++;
+                managmentSystem.numberOfFreedSpirits++;
                 GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
-                managmentSystem.numberOfFreedSpirits++;
-                managmentSystem.numberOfFreedSpirits++;
                 StartCoroutine(LoadCredits());
             }
             // if player is teleported to shrine from the house

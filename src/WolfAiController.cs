@@ -217,8 +217,8 @@ public class WolfAiController : MonoBehaviour
             {
                 spiritManagment.Spirits[3].IsCompleted = true;
                 spiritManagment.Spirits[4].IsCompleted = true;
-                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 spiritManagment.numberOfFreedSpirits++;
+                GameObject.FindGameObjectWithTag("SaveManager").GetComponent<SaveInformation>().SavePlayer();
                 StartCoroutine(ReturnToHouse());
                 savedOnce = true;
             }

@@ -25,10 +25,12 @@ public class MenuTests
         using var game = new TestGame();
         SaveSlot(1, 0, 1);
         Spirits.Spirits[0].IsCompleted = true;
+        Spirits.numberOfFreedSpirits = 2;
 
         game.Run("call MainMenuController NewSecondFile", "wait 1");
         Assert.False(SaveSystem.FileExists(1));
         Assert.False(Spirits.Spirits[0].IsCompleted);
+        Assert.Equal(0, Spirits.numberOfFreedSpirits);
         Assert.Equal(1, Save.saveFileNumber);
         Assert.True(TestGame.Find<Animation>("NewGameAnimation").isPlaying);
         Assert.False(TestGame.Object("MainCanvas").activeSelf);

@@ -16,6 +16,7 @@ public class QuestTests
     {
         Assert.True(Spirits.Spirits[spirit].IsCompleted);
         Assert.Equal(1, Spirits.numberOfFreedSpirits);
+        Assert.Equal(1, SaveSystem.LoadPlayer(0).NumberOfFreedSpirits);
         Assert.True((bool)typeof(PlayerData).GetField(saved).GetValue(SaveSystem.LoadPlayer(0)));
         Assert.True(TestGame.Object("FadeCanvas").activeSelf);
     }

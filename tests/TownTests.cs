@@ -112,7 +112,7 @@ public class TownTests
         Assert.True(Spirits.Spirits[7].IsCompleted);
         Assert.True(TestGame.Object("UnlitTorch").transform.GetChild(0).gameObject.activeSelf);
         game.Run("wait 1", "click", "wait 1", "click");
-        Assert.Equal(8, Spirits.numberOfFreedSpirits);
+        Assert.Equal(8, SaveSystem.LoadPlayer(0).NumberOfFreedSpirits);
         Assert.True(SaveSystem.LoadPlayer(0).Twins_Complete);
         game.Run("wait 3.2");
         Assert.Equal("Credits", TestGame.Scene);
@@ -161,7 +161,7 @@ public class TownTests
         Assert.Equal(TestGame.Object("RaincoatTalkPoint").transform.position, raincoat.position);
         game.Run("wait 1", "click", "wait 1", "click", "wait 1", "click");
         Assert.True(Spirits.Spirits[0].IsCompleted);
-        Assert.Equal(1, Spirits.numberOfFreedSpirits);
+        Assert.Equal(1, SaveSystem.LoadPlayer(0).NumberOfFreedSpirits);
         Assert.True(SaveSystem.LoadPlayer(0).Raincoat_Complete);
         Assert.True(TestGame.Object("FadeCanvas").activeSelf);
         game.Run("wait 3.2");
@@ -192,7 +192,7 @@ public class TownTests
         Assert.Contains("text: DialogueText: Who are you?", game.Run("wait 1", "show"));
         game.Run("click", "wait 1", "click", "wait 1", "click");
         Assert.True(Spirits.Spirits[1].IsCompleted);
-        Assert.Equal(1, Spirits.numberOfFreedSpirits);
+        Assert.Equal(1, SaveSystem.LoadPlayer(0).NumberOfFreedSpirits);
         Assert.True(SaveSystem.LoadPlayer(0).Smoke_Complete);
         game.Run("wait 3.2");
         Assert.Equal("PlayersHouse", TestGame.Scene);
