@@ -159,6 +159,7 @@ public class SpiritManagmentSystem : MonoBehaviour
         // conversation clears the shrine and cutscene flags.
         ShrineActive = true;
         FirstCutsceneEnabled = true;
+        FinalCustscneEnabled = false;
 
         if (!CheckSpiritComplete(Spirits[0]))
         {

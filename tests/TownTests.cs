@@ -70,6 +70,10 @@ public class TownTests
         EnterTown(game, new[] { 6 }, 4);
         Assert.True(Spirits.FinalCustscneEnabled);
         AssertShrine(true);
+
+        TestGame.Find<SaveInformation>("SaveManager").ResetValues();
+        EnterTown(game, new int[0]);
+        Assert.True(Spirits.FirstCutsceneEnabled && !Spirits.FinalCustscneEnabled);
     }
 
     [Fact]
