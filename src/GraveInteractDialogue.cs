@@ -89,9 +89,9 @@ public class GraveInteractDialogue : MonoBehaviour
         // Runs for any collider in the trigger, not only the player. OnTriggerExit sets it back to
         // true.
         raincoat.CanTeleport = false;
-        // The story dialogue is offered only while the shrine is inactive. Once the spirit is
-        // complete, the branch below plays the completed dialogue instead.
-        if (other.CompareTag("Player") && !dialogueManager.isTalking && !ManagmentSystem.ShrineActive)
+        // The story dialogue is offered only while the shrine is inactive and the spirit is not yet
+        // complete. Once it is complete, the branch below plays the completed dialogue instead.
+        if (other.CompareTag("Player") && !dialogueManager.isTalking && !ManagmentSystem.ShrineActive && !ManagmentSystem.Spirits[0].IsCompleted)
         {
             InteractCanvas.SetActive(true);
             InteractCanvas.GetComponentInChildren<Text>().text = "Press E to interact";

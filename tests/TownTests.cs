@@ -174,6 +174,11 @@ public class TownTests
         EnterTown(game, new[] { 1 }, 1);
         Assert.Equal(TestGame.Object("GraveUpPosition").transform.position, TestGame.Object("Gravestone").transform.position);
         Assert.Contains("The grave is quiet now.", game.Run("walk GraveSite", "press E", "wait 1", "show"));
+
+        game.Run("click", "wait 1", "click");
+        EnterTown(game, new int[0], 2);
+        Assert.False(Spirits.ShrineActive);
+        Assert.Contains("The grave is quiet now.", game.Run("walk GraveSite", "press E", "wait 1", "show"));
     }
 
     [Fact]
