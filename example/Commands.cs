@@ -53,7 +53,7 @@ public class Commands
                 Loop.Frame();
                 return null;
             case "call":
-                target.SendMessage(words[2]);
+                target.SendMessage(words[2], words.Length > 3 ? (object)int.Parse(words[3]) : null);
                 return null;
             case "set":
                 string value = string.Join(" ", words.Skip(2));

@@ -138,10 +138,10 @@ public class MainMenuController : MonoBehaviour
     }
 
     //For the delete button in each loadfile UI
-    public void DeleteSave()
+    public void DeleteSave(int fileNumber)
     {
-        // Deletes whichever slot was last chosen through a Load or New button.
-        SaveSystem.DeleteData(savefile.saveFileNumber);
+        // Each slot's delete button passes its own slot number, 0 to 2.
+        SaveSystem.DeleteData(fileNumber);
     }
 
     //For the load Buttons in each Load File UI

@@ -74,9 +74,10 @@ public class MenuTests
         Assert.False(TestGame.Object("Slot2").activeSelf);
         Assert.True(TestGame.Object("Slot3").activeSelf);
 
-        Save.saveFileNumber = 2;
-        game.Run("call MainMenuController DeleteSave", "wait 1");
+        Save.saveFileNumber = 0;
+        game.Run("call MainMenuController DeleteSave 2", "wait 1");
         Assert.False(SaveSystem.FileExists(2));
+        Assert.True(SaveSystem.FileExists(0));
         Assert.True(TestGame.Object("Slot3").activeSelf);
         game.Run("wait 1.1");
         Assert.False(TestGame.Object("Slot3").activeSelf);
