@@ -47,8 +47,8 @@ public class PerceptionManager : MonoBehaviour
         if (HeartBeatValue > 150)
             HeartBeatValue = 149;
 
-        // At 100 or more the screen desaturates by 0.5 per frame without limit, vignette grows
-        // toward 0.58 and bloom jumps to 4.
+        // At 100 or more the screen desaturates by 0.5 per frame down to -100, the lowest
+        // saturation, vignette grows toward 0.58 and bloom jumps to 4.
         if (HeartBeatValue >= 100)
         {
            
@@ -58,7 +58,8 @@ public class PerceptionManager : MonoBehaviour
                 audioOnce = true;
             }
 
-            volume.profile.GetSetting<ColorGrading>().saturation.value -= 0.5f;
+            if (volume.profile.GetSetting<ColorGrading>().saturation.value > -100f)
+                volume.profile.GetSetting<ColorGrading>().saturation.value -= 0.5f;
             if(volume.profile.GetSetting<Vignette>().intensity.value < 0.58f)
                 volume.profile.GetSetting<Vignette>().intensity.value += 0.1f;
             volume.profile.GetSetting<Bloom>().intensity.value = 4f;

@@ -30,12 +30,13 @@ public class StreetLight : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (isOn)
+        // A flickering light that is on is left to the flicker below between its changes.
+        if (isOn && !isFlicker)
         {
             light.enabled = true;
             audio.enabled = true;
         }
-        else
+        else if (!isOn)
         {
             light.enabled = false;
             audio.enabled = false;

@@ -51,6 +51,10 @@ public class SurroundingsTests
         game.Run("wait 0.1");
         Assert.True(Heart.HeartBeatValue <= 60);
         WaitUntil(() => Heart.HeartBeatValue >= 79, 60);
+
+        Heart.StartCoroutine(Heart.AddToHeartBeat(60));
+        game.Run("wait 5");
+        Assert.Equal(-100, profile.GetSetting<ColorGrading>().saturation.value);
     }
 
     [Fact]
@@ -174,9 +178,9 @@ public class SurroundingsTests
         Assert.InRange(RenderSettings.fogEndDistance, 99, 101);
 
         var lamp = TestGame.Find<Light>("StreetLamp");
-        int flickers = 0;
-        for (int i = 0; i < 300; i++) { Loop.Frame(); if (!lamp.enabled) flickers++; }
-        Assert.InRange(flickers, 3, 20);
+        int dark = 0, longestDark = 0, lit = 0;
+        for (int i = 0; i < 300; i++) { Loop.Frame(); if (lamp.enabled) { lit++; dark = 0; } else longestDark = System.Math.Max(longestDark, ++dark); }
+        Assert.True(lit > 0 && longestDark >= 36);
         Assert.Contains("audio: StreetLamp: LampBuzz", game.Run("show"));
 
         var shown = game.Run("walk ScareTrigger", "show");
