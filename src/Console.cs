@@ -32,7 +32,7 @@ public class Console : MonoBehaviour
     void Awake()
     {
         // Subscribed in Awake so the first scene's load event is also caught. A duplicate that is
-        // destroyed in Start stays subscribed to this static event.
+        // destroyed in Start unsubscribes there.
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
@@ -57,6 +57,7 @@ public class Console : MonoBehaviour
         }
         else
         {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
             Destroy(this.gameObject);
         }
     }

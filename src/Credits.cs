@@ -31,13 +31,14 @@ public class Credits : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Input is ignored until the timer has ended. Holding keys can start another load of scene
-        // 0 on each new press.
+        // Input is ignored until the timer has ended, and again once the first press has started
+        // the load of scene 0.
         if (Input.anyKeyDown && creditsEnd == true)
         {
 
             //If input pressed and the credits are over, change the scene to main menu
             SceneManager.LoadSceneAsync(0);
+            creditsEnd = false;
         }
     }
 }

@@ -44,6 +44,7 @@ public class DreamTextTrigger : MonoBehaviour
             text.color = Color.Lerp(originalColour, Color.clear, Mathf.Min(1, t / fadeOutTime));
             yield return null;
         }
+        text.color = Color.clear;
     }
 
     void OnTriggerEnter(Collider other)

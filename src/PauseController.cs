@@ -36,6 +36,7 @@ public class PauseController : MonoBehaviour
         }
         else
         {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
             Destroy(this.gameObject);
         }
 

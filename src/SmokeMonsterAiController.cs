@@ -113,8 +113,8 @@ public class SmokeMonsterAiController : MonoBehaviour
             navMesh.isStopped = true;
         }
 
-        // CanMove is set from the dialogue state and then again from sight below. Only the last
-        // value matters, and it is read on the next frame.
+        // CanMove is set from the dialogue state and then again from sight below, which keeps the
+        // spirit still during a dialogue. It is read on the next frame.
         if (dialogueManager.isTalking)
         {
             if (raincoat != null)
@@ -160,7 +160,7 @@ public class SmokeMonsterAiController : MonoBehaviour
         {
             //reset timer while the player is not seen
             lookTimer = 7;
-            CanMove = true;
+            CanMove = !dialogueManager.isTalking;
 
         }
         if (dialogueManager.isFinished && CutsceneEnabled)

@@ -52,18 +52,18 @@ public class TextMessageManager : MonoBehaviour
 
     private void Start()
     {
-        // Only the first instance survives scene loads; later copies destroy themselves but still
-        // run the rest of Start this frame.
+        // Only the first instance survives scene loads and listens for them; later copies destroy
+        // themselves but still run the rest of Start this frame.
         if (!created)
         {
             DontDestroyOnLoad(this.gameObject);
             created = true;
+            SceneManager.sceneLoaded += OnSceneLoaded;
         }
         else
         {
             Destroy(this.gameObject);
         }
-        SceneManager.sceneLoaded += OnSceneLoaded;
         PhoneNotification = GameObject.FindGameObjectWithTag("NotificationLight");
         CameraStartingTransform = Camera.transform;
         // PerceptionManager is only looked up in the Town scene; elsewhere it stays null, which
