@@ -25,11 +25,11 @@ public class BrightnessChanger : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float test = slider.value; //slider value
+        float brightness = slider.value; //slider value
       
         // Changes the shared profile, so every camera using this volume is affected.
-        volume.profile.GetSetting<ColorGrading>().gamma.value.w = test;//assign value to post processing
+        volume.profile.GetSetting<ColorGrading>().gamma.value.w = brightness;//assign value to post processing
         // This saves the value every frame, including frames where the slider hasn't moved.
-        PlayerPrefs.SetFloat("Brightness", test); //save brightness data
+        PlayerPrefs.SetFloat("Brightness", brightness); //save brightness data
     }
 }

@@ -112,10 +112,10 @@ public class ChaserAI : MonoBehaviour
             footstepTimer = 0.75f;
             // Picks from index 1 up and then swaps the played clip into slot 0, so the same
             // footstep never plays twice in a row; needs at least two clips.
-            int temp = Random.Range(1, clips.Length);
-            audio.clip = clips[temp];
+            int clipIndex = Random.Range(1, clips.Length);
+            audio.clip = clips[clipIndex];
             audio.PlayOneShot(audio.clip);
-            clips[temp] = clips[0];
+            clips[clipIndex] = clips[0];
             clips[0] = audio.clip;
         }
         else

@@ -79,14 +79,13 @@ public class FollowPlayer : MonoBehaviour
         // corner origin.
         transform.position = terrain.currentTerrain.transform.position;
 
-        // newZ holds the X centre and newY the Z centre. A terrain at x 100 with size 500 gives
-        // 350.
-        float newZ = transform.position.x + (terrain.currentTerrain.terrainData.size.x / 2);
-        float newY = transform.position.z + (terrain.currentTerrain.terrainData.size.z / 2);
+        // The terrain's centre: a terrain at x 100 with size 500 gives newX 350.
+        float newX = transform.position.x + (terrain.currentTerrain.terrainData.size.x / 2);
+        float newZ = transform.position.z + (terrain.currentTerrain.terrainData.size.z / 2);
 
         if (isRaining)
         {
-            transform.position = new Vector3(newZ, transform.position.y, newY);
+            transform.position = new Vector3(newX, transform.position.y, newZ);
         }
 
 

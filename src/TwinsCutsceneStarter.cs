@@ -23,7 +23,7 @@ public class TwinsCutsceneStarter : MonoBehaviour
     public BoxCollider triggerBox;
     private GameObject fadeToWhiteCanvas;
     public HouseSceneChanger SceneChanger;
-    int cutscneNumber;
+    int cutsceneNumber;
     private AudioSource audio;
     private bool audioOnce;
     private bool convoStarted;
@@ -111,7 +111,7 @@ public class TwinsCutsceneStarter : MonoBehaviour
 
                 dialogueManager.StartDialogue(FirstCutscene);
                 managmentSystem.Twins_Complete_Conversations[0] = true;
-                cutscneNumber = 0;
+                cutsceneNumber = 0;
                 convoStarted = true;
                 cutsceneEnabled = true;
                 triggerBox.enabled = false;
@@ -122,7 +122,7 @@ public class TwinsCutsceneStarter : MonoBehaviour
             else if(managmentSystem.SecondCutsceneEnabled == true && managmentSystem.Twins_Complete_Conversations[1] == false)
             {
                 dialogueManager.StartDialogue(SecondCutscene);
-                cutscneNumber = 1;
+                cutsceneNumber = 1;
                 convoStarted = true;
                 managmentSystem.Twins_Complete_Conversations[1] = true;
                 cutsceneEnabled = true;
@@ -133,7 +133,7 @@ public class TwinsCutsceneStarter : MonoBehaviour
             {
                 dialogueManager.StartDialogue(ThirdCutscene);
                 managmentSystem.Twins_Complete_Conversations[2] = true;
-                cutscneNumber = 2;
+                cutsceneNumber = 2;
                 convoStarted = true;
                 cutsceneEnabled = true;
                 triggerBox.enabled = false;
@@ -143,7 +143,7 @@ public class TwinsCutsceneStarter : MonoBehaviour
             {
                 dialogueManager.StartDialogue(FourthCutscene);
                 managmentSystem.Twins_Complete_Conversations[3] = true;
-                cutscneNumber = 3;
+                cutsceneNumber = 3;
                 convoStarted = true;
                 cutsceneEnabled = true;
                 triggerBox.enabled = false;
