@@ -79,7 +79,7 @@ public class ChaserAI : MonoBehaviour
             StartCoroutine(CaughtReturnToHouse());
         }
         //Chaser Cutscene
-        if (distanceToShrine <= 50 & canCatch)
+        if (distanceToShrine <= 50 && canCatch)
         {
             //Freedom dialogue option
             print("At Shrine");

@@ -196,7 +196,7 @@ public class Console : MonoBehaviour
 
                 // This uses controller without a null check, so it expects a gameplay scene to
                 // have been loaded at least once.
-                controller.m_WalkSpeed = 5.0F;
+                controller.m_WalkSpeed = defaultSpeed;
                 consoleActive = false;
                 audio.Play();
                 consoleCanvas.SetActive(false);
